@@ -641,6 +641,8 @@ namespace BusinessObjects.Bridges.Plugin.CWM.Olap.V1_0.UniverseBuilderInterface
         /// </summary>
         public void buildUniverse(IDesignerSdkWrapper iDesigner)
         {
+            delegate_CompletedParseUniverse(5);
+
             if (ActiveProperties.CWMDocument == null)
             {
                 ActiveProperties.CWMDocument = new CWMDocument(ActiveProperties.CWMOLAPFile, 
@@ -651,13 +653,17 @@ namespace BusinessObjects.Bridges.Plugin.CWM.Olap.V1_0.UniverseBuilderInterface
             }
             
             CWMParserCWMOLAP parser = new CWMParserCWMOLAP(iDesigner, ActiveProperties.CWMDocument);
+
+            delegate_CompletedParseUniverse(50);
+
             // Set before createUniverse so the parser limits the build to the chosen cube.
             parser.ActiveCube = ActiveProperties.ActiveCube;
             
             parser.createUniverse(ActiveProperties.ActiveConnection, 
                                   ActiveProperties.getSaveUniverseOption(), 
                                   ActiveProperties.UniverseName);
-           
+
+            delegate_CompletedParseUniverse(100);
         }
 
         public void exportUniverse()
