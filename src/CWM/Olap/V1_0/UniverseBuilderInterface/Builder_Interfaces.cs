@@ -168,7 +168,7 @@ namespace BusinessObjects.Bridges.Plugin.CWM.Olap.V1_0.UniverseBuilderInterface
         private string		m_szUniverseName ;
         private string		m_szUniverseFile ;
         private string      m_szActiveConnection; 
-        private DsConnectionType    m_szActiveConnectionType;
+        private DsConnectionType    m_ActiveConnectionType;
         private bool		m_bReplaceExistingUniverse ;
         /// <summary>
         /// The constructor sets this to true again, so the initializer and the constructor must be
@@ -201,7 +201,7 @@ namespace BusinessObjects.Bridges.Plugin.CWM.Olap.V1_0.UniverseBuilderInterface
 
             m_szActiveConnection = "" ;
             // Web Intelligence is the default connection type until the caller picks another.
-            m_szActiveConnectionType = DsConnectionType.ConnectionTypeWebi;
+            m_ActiveConnectionType = DsConnectionType.ConnectionTypeWebi;
             m_bReplaceExistingUniverse = false ;
             m_bSaveUniverseAutomatically = true;
         }
@@ -437,12 +437,12 @@ namespace BusinessObjects.Bridges.Plugin.CWM.Olap.V1_0.UniverseBuilderInterface
         {
             get
             {
-                return m_szActiveConnectionType;
+                return m_ActiveConnectionType;
             }
 
             set
             {
-                m_szActiveConnectionType = value;
+                m_ActiveConnectionType = value;
             }
         }
 
@@ -530,14 +530,14 @@ namespace BusinessObjects.Bridges.Plugin.CWM.Olap.V1_0.UniverseBuilderInterface
         public enum tModePluginBuilder { PluginBuilderForNetApplication, PluginBuilderForCOMApplication } ;
 
         private tModePluginBuilder              m_tModePluginBuilder ;
-        private BuildProperties  				m_iActiveProperties ; 
+        private BuildProperties  				m_ActiveProperties ; 
         private TreeDataObject					m_CWMOLAPTreeDataObject ;
 
         // Constructor Start
         public UniverseBuilder(PathConfiguration awConfiguration)
         {
             m_tModePluginBuilder = tModePluginBuilder.PluginBuilderForNetApplication ;
-            m_iActiveProperties = new BuildProperties(awConfiguration) ;
+            m_ActiveProperties = new BuildProperties(awConfiguration) ;
             m_CWMOLAPTreeDataObject = new TreeDataObject();
         }
  
@@ -558,7 +558,7 @@ namespace BusinessObjects.Bridges.Plugin.CWM.Olap.V1_0.UniverseBuilderInterface
 	    {
             get
             {
-                return m_iActiveProperties ; 
+                return m_ActiveProperties ; 
             }
         }
 
@@ -694,13 +694,13 @@ namespace BusinessObjects.Bridges.Plugin.CWM.Olap.V1_0.UniverseBuilderInterface
 
             delegate_CompletedParseCWMOLAPFile(50);
 
-            CWMParserForApplicationCWMOLAP oCWMParserCWMOLAP = new CWMParserForApplicationCWMOLAP(ActiveProperties.CWMDocument);
+            CWMParserForApplicationCWMOLAP oCWMParserForApplicationCWMOLAP = new CWMParserForApplicationCWMOLAP(ActiveProperties.CWMDocument);
 
             delegate_CompletedParseCWMOLAPFile(70);
 
             // Fills the tree only for ActiveDatabase, so that must be set to a name returned by
             // getCubeModelList first.
-            oCWMParserCWMOLAP.parseXmlFile(ActiveProperties.ActiveDatabase, m_CWMOLAPTreeDataObject);
+            oCWMParserForApplicationCWMOLAP.parseXmlFile(ActiveProperties.ActiveDatabase, m_CWMOLAPTreeDataObject);
 
             delegate_CompletedParseCWMOLAPFile(100);
         }
