@@ -587,10 +587,10 @@ namespace BusinessObjects.Bridges.Plugin.CWM.Olap.V1_0.UniverseBuilderInterface
                                                       "NO_LOG");
 
             // A file that cannot be read or is invalid gives an empty list rather than an error.
-            if ((cwmDocument.RootNode == null))
+            if (cwmDocument.RootNode == null)
                 return oDatabases;
 
-            if (cwmDocument.invalid == true)
+            if (cwmDocument.invalid)
                 return oDatabases;
 
             if (cwmDocument.RootNode.NodeType == XmlNodeType.Document)
